@@ -18,8 +18,8 @@ namespace KNmRcpacBD
     public class KNmRcpac : IRemoteDataService, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Replaced on every Set_Appserver and on every reconnect. The earlier channel is not
-        /// closed here.
+        /// Replaced on every Set_Appserver and on every reconnect. The earlier channel is aborted
+        /// first, since it is often faulted and Close would throw.
         /// </summary>
         ServiceReference.IKNmRcpacWCF com;
         /// <summary>
@@ -70,6 +70,10 @@ namespace KNmRcpacBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKNmRcpacWCF>(valueA, valueB).Channel;
         }
 
