@@ -30,11 +30,11 @@ namespace KNmRcpacBD
         object g_data_out;
         string g_Txterror;
         /// <summary>
-        /// Kept with g_valueB so InicializaServer can rebuild the channel with the same arguments
+        /// Kept with g_port so InicializaServer can rebuild the channel with the same arguments
         /// Set_Appserver received.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         /// <summary>
         /// Text shown to the caller in place of the exception message for timeouts and, in several
         /// methods, for communication errors. It asks the user to log in again because inactivity
@@ -55,7 +55,7 @@ namespace KNmRcpacBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -63,13 +63,13 @@ namespace KNmRcpacBD
         }
 
         /// <summary>
-        /// Stores both values before creating the channel, so a later reconnect builds against the
-        /// same target.
+        /// Stores the host (valueA) and port (valueB) before creating the channel, so a later
+        /// reconnect builds against the same target.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();

@@ -8,17 +8,17 @@ using System.Xml;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens the session channel to the application server: valueA is its host name and valueB
-    /// its port. The contract is SessionMode.Required, so the binding is net.tcp.
+    /// Opens the session channel to the application server at host and port. The contract is
+    /// SessionMode.Required, so the binding is net.tcp.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/KNmRcpacWCF"));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/KNmRcpacWCF"));
             KnownTypesBehavior.ApplyTo(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
