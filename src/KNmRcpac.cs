@@ -351,8 +351,7 @@ namespace KNmRcpacBD
                 // Saved before the cast so that InicializaServer can replay exactly what the
                 // caller sent.
                 g_data_in = p_data_in;
-                object[] p_aParam_in;
-                p_aParam_in = (object[])p_data_in;
+                object[] p_aParam_in = (object[])p_data_in;
 
                 object[] pDataOUT;
                 int result = com.ProgramLogin(p_aParam_in, out pDataOUT, out p_txtError);
@@ -472,8 +471,7 @@ namespace KNmRcpacBD
         {
             try
             {
-                object[] pDatIn;
-                pDatIn = (object[])pArrPrograma;
+                object[] pDatIn = (object[])pArrPrograma;
                 object[] pDatOUT;
                 com.BuscarPathProgramaArreglo(pDatIn, pStParams, pStTipUsua, pStCodUsua, out pDatOUT);
                 pDataOUT = pDatOUT;
@@ -500,11 +498,7 @@ namespace KNmRcpacBD
         {
             try
             {
-                object[] pDatIn;
-                pDatIn = (object[])pDataIN;
-                int result;
-                result = com.GenerarRMT(pDatIn);
-                return result;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException fault)
             {
@@ -528,9 +522,7 @@ namespace KNmRcpacBD
         {
             try
             {
-                object[] pDatIn;
-                pDatIn = (object[])pDataIN;
-                com.AsignaEmpresa(pDatIn);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException fault)
             {
@@ -554,11 +546,9 @@ namespace KNmRcpacBD
         {
             try
             {
-                object[] pDatIn;
-                pDatIn = (object[])pDataIN;
+                object[] pDatIn = (object[])pDataIN;
                 object[] pDatOUT;
-                int result;
-                result = com.EjecutarSQL(pDatIn, out pDatOUT, out pStError);
+                int result = com.EjecutarSQL(pDatIn, out pDatOUT, out pStError);
                 pDataOUT = pDatOUT;
                 return result;
             }
@@ -569,22 +559,18 @@ namespace KNmRcpacBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] pDatIn;
-                pDatIn = (object[])pDataIN;
+                object[] pDatIn = (object[])pDataIN;
                 object[] pDatOUT;
-                int result;
-                result = com.EjecutarSQL(pDatIn, out pDatOUT, out pStError);
+                int result = com.EjecutarSQL(pDatIn, out pDatOUT, out pStError);
                 pDataOUT = pDatOUT;
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] pDatIn;
-                pDatIn = (object[])pDataIN;
+                object[] pDatIn = (object[])pDataIN;
                 object[] pDatOUT;
-                int result;
-                result = com.EjecutarSQL(pDatIn, out pDatOUT, out pStError);
+                int result = com.EjecutarSQL(pDatIn, out pDatOUT, out pStError);
                 pDataOUT = pDatOUT;
                 return result;
             }
